@@ -33,6 +33,8 @@ namespace BraneVan
                 // Create file groups.
                 var files = Directory.GetFiles(source);
 
+                Array.Sort(files);
+
                 foreach (var file in files)
                 {
                     // The extension match is case-sensitive, so ".JPG" files are skipped.
