@@ -81,7 +81,10 @@ namespace BraneVan
                 }
 
                 // Rename source folder.
-                Directory.Move(source, args[0] + "-" + targets.Count);
+                if (targets.Count != 0)
+                {
+                    Directory.Move(source, args[0] + "-" + targets.Count);
+                }
 
                 Console.Write("處理完畢，請按任意鍵退出...");
             }

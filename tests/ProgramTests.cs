@@ -67,6 +67,18 @@ namespace BraneVan.Tests
         }
 
         [Fact]
+        public void KeepsFolderWithoutImages()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+
+            Directory.CreateDirectory(folder);
+
+            Assert.Contains("共 0 組影像", Run(folder));
+
+            Directory.Delete(folder + "-0");
+        }
+
+        [Fact]
         public void HintsWhenStartedWithoutFolder()
         {
             Assert.Contains("請將處理資料夾拖移至程序圖示上方執行", Run());
