@@ -37,8 +37,8 @@ namespace BraneVan
 
                 foreach (var file in files)
                 {
-                    // The extension match is case-sensitive, so ".JPG" files are skipped.
-                    if (extensions.Contains(Path.GetExtension(file)))
+                    // The extension match ignores case, so ".JPG" files are taken too.
+                    if (extensions.Contains(Path.GetExtension(file).ToLowerInvariant()))
                     {
                         var names = Path.GetFileNameWithoutExtension(file).Split('_');
                         // The group key keeps the extension, so "A_1.jpg" and "A_2.jpeg" form

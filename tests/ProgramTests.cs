@@ -48,8 +48,9 @@ namespace BraneVan.Tests
             Write(Path.Combine(folder, "B.jpg"), 10, 10, SKColors.Green);
             Write(Path.Combine(folder, "C.JPG"), 10, 10, SKColors.Green);
 
-            Assert.Contains("共 2 組影像", Run(folder));
-            Assert.Equal(4, Directory.GetFiles(folder + "-2").Length);
+            Assert.Contains("共 3 組影像", Run(folder));
+            Assert.Equal(4, Directory.GetFiles(folder + "-3").Length);
+            Assert.True(File.Exists(Path.Combine(folder, "C.JPG")));
 
             using (var merged = SKBitmap.Decode(Path.Combine(folder, "A.jpg")))
             {
@@ -60,10 +61,10 @@ namespace BraneVan.Tests
                 Near(SKColors.White, merged.GetPixel(30, 35));
             }
 
-            Assert.Equal(File.ReadAllBytes(Path.Combine(folder + "-2", "B.jpg")), File.ReadAllBytes(Path.Combine(folder, "B.jpg")));
+            Assert.Equal(File.ReadAllBytes(Path.Combine(folder + "-3", "B.jpg")), File.ReadAllBytes(Path.Combine(folder, "B.jpg")));
 
             Directory.Delete(folder, true);
-            Directory.Delete(folder + "-2", true);
+            Directory.Delete(folder + "-3", true);
         }
 
         [Fact]
